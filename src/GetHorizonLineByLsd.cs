@@ -84,6 +84,8 @@ namespace DllGetHorizonLineByLsd
 
             Bitmap backLine = new Bitmap(imgSize.Width, imgSize.Height);
             DebugHelper.drawLineList(lineList, backLine, "allLineList.jpg", true);
+            keyLine.Dispose();
+            backLine.Dispose();
             
             if (verticalLineList.Count > 0)
             {
@@ -414,6 +416,10 @@ namespace DllGetHorizonLineByLsd
             DebugHelper.drawRectList_alwayse(bitmap, listRect1, "d:\\temp\\lsdRect.jpg");
             DebugHelper.drawRectList_alwayse(bitmap2, list1, "d:\\temp\\lsdRect.jpg");
             List<Line> list2 = rectListToLineList(list1);
+            image.Dispose();
+            bitmap1.Dispose();
+            bitmap.Dispose();
+            bitmap2.Dispose();
             return list2;
         }
 
