@@ -325,10 +325,11 @@ namespace DllGetHorizonLineByLsd
             Console.WriteLine("call lsd para:" + process.StartInfo.FileName + " " + process.StartInfo.Arguments);
             Console.WriteLine("begin call lsd........");
             process.Start();
+            // Waits for the detector to exit, so that its output is whole, then polls for the
+            // output file at most 100 times, 100 ms apart.
+            process.WaitForExit();
+            process.Dispose();
             int num = 0;
-            // Polls for the output file at most 100 times, 100 ms apart, so it waits about 10
-            // seconds in all. The loop never checks whether the process has exited, so a file that
-            // exists but is only partly written can still be read.
             while (!DllFile.DllFile.checkFileExists(outputPath) && num < 100)
             {
                 num++;

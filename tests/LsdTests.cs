@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Diagnostics;
 using System.Drawing.Imaging;
 using System.IO;
 using DllBasicStruct;
 using DllGetHorizonLineByLsd;
+using DllGetPara;
 using Xunit;
 
 /// <summary>
@@ -85,5 +87,28 @@ public class LsdTests
         Assert.Single(lineList);
         assertNear(line, lineList[0]);
         Assert.Empty(GetHorizonLineByLsd.getLineList_smallImg(draw(400, 300), 0.5f));
+    }
+
+    /// <summary>
+    /// An LSD that writes its first segment, and the rest a second later: the whole output is read.
+    /// </summary>
+    [Fact]
+    public void getLineList_smallImgWaitsForLsdToFinish()
+    {
+        string exeDir = Para.lsdExecDir;
+        string slowDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(slowDir);
+        File.WriteAllText(slowDir + Para.lsdExecFileName, "#!/bin/sh\n\"" + exeDir + Para.lsdExecFileName
+            + "\" \"$1\" \"$2.whole\"\nhead -n 1 \"$2.whole\" > \"$2\"\nsleep 1\nmv \"$2.whole\" \"$2\"\n");
+        Process.Start("chmod", "+x " + slowDir + Para.lsdExecFileName).WaitForExit();
+        Para.lsdExecDir = slowDir;
+        try
+        {
+            Assert.Equal(2, GetHorizonLineByLsd.getLineList_smallImg(draw(400, 300, longLine, shortLine)).Count);
+        }
+        finally
+        {
+            Para.lsdExecDir = exeDir;
+        }
     }
 }
