@@ -306,7 +306,7 @@ namespace DllGetHorizonLineByLsd
         public static List<Line> getLineList_smallImg(string fileName, float zoomRate = 1.0f)
         {
            
-            string path = fileName;
+            string path = System.IO.Path.GetFullPath(fileName);
             fileName = ImageUtil.changeImageSize(fileName,zoomRate) ;
             Bitmap image = (Bitmap)ImageUtil.FromFile(fileName);
             fileName = ImageUtil.transToPgm(fileName);
@@ -354,10 +354,10 @@ namespace DllGetHorizonLineByLsd
                 // Each line of output holds x1 y1 x2 y2 as the first four space-separated numbers.
                 // Values are cut to int, and endpoints are swapped so that the box always has its
                 // top-left at (x1,y1).
-                int num2 = (int)(Convert.ToSingle(array[0]));
-                int num3 = (int)(Convert.ToSingle(array[1]));
-                int num4 = (int)(Convert.ToSingle(array[2]));
-                int num5 = (int)(Convert.ToSingle(array[3]));
+                int num2 = (int)(Convert.ToSingle(array[0], System.Globalization.CultureInfo.InvariantCulture));
+                int num3 = (int)(Convert.ToSingle(array[1], System.Globalization.CultureInfo.InvariantCulture));
+                int num4 = (int)(Convert.ToSingle(array[2], System.Globalization.CultureInfo.InvariantCulture));
+                int num5 = (int)(Convert.ToSingle(array[3], System.Globalization.CultureInfo.InvariantCulture));
                 if (num2 > num4)
                 {
                     int num6 = num2;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Diagnostics;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using DllBasicStruct;
 using DllGetHorizonLineByLsd;
@@ -87,6 +88,22 @@ public class LsdTests
         Assert.Single(lineList);
         assertNear(line, lineList[0]);
         Assert.Empty(GetHorizonLineByLsd.getLineList_smallImg(draw(400, 300), 0.5f));
+
+        // A name relative to the current folder, and LSD's numbers read where the decimal mark is a comma.
+        string fileName = draw(400, 300, line);
+        Environment.CurrentDirectory = Path.GetDirectoryName(fileName);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            lineList = GetHorizonLineByLsd.getLineList_smallImg(Path.GetFileName(fileName), 0.5f);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Single(lineList);
+        assertNear(line, lineList[0]);
     }
 
     /// <summary>
