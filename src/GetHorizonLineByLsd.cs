@@ -329,10 +329,10 @@ namespace DllGetHorizonLineByLsd
             // output file at most 100 times, 100 ms apart.
             process.WaitForExit();
             process.Dispose();
-            int num = 0;
-            while (!DllFile.DllFile.checkFileExists(outputPath) && num < 100)
+            int pollCount = 0;
+            while (!DllFile.DllFile.checkFileExists(outputPath) && pollCount < 100)
             {
-                num++;
+                pollCount++;
                 try
                 {
                     System.Threading.Thread.Sleep(100);
@@ -354,25 +354,25 @@ namespace DllGetHorizonLineByLsd
                 // Each line of output holds x1 y1 x2 y2 as the first four space-separated numbers.
                 // Values are cut to int, and endpoints are swapped so that the box always has its
                 // top-left at (x1,y1).
-                int num2 = (int)(Convert.ToSingle(array[0], System.Globalization.CultureInfo.InvariantCulture));
-                int num3 = (int)(Convert.ToSingle(array[1], System.Globalization.CultureInfo.InvariantCulture));
-                int num4 = (int)(Convert.ToSingle(array[2], System.Globalization.CultureInfo.InvariantCulture));
-                int num5 = (int)(Convert.ToSingle(array[3], System.Globalization.CultureInfo.InvariantCulture));
-                if (num2 > num4)
+                int x1 = (int)(Convert.ToSingle(array[0], System.Globalization.CultureInfo.InvariantCulture));
+                int y1 = (int)(Convert.ToSingle(array[1], System.Globalization.CultureInfo.InvariantCulture));
+                int x2 = (int)(Convert.ToSingle(array[2], System.Globalization.CultureInfo.InvariantCulture));
+                int y2 = (int)(Convert.ToSingle(array[3], System.Globalization.CultureInfo.InvariantCulture));
+                if (x1 > x2)
                 {
-                    int num6 = num2;
-                    num2 = num4;
-                    num4 = num6;
+                    int temp = x1;
+                    x1 = x2;
+                    x2 = temp;
                 }
-                if (num3 > num5)
+                if (y1 > y2)
                 {
-                    int num7 = num3;
-                    num3 = num5;
-                    num5 = num7;
+                    int temp = y1;
+                    y1 = y2;
+                    y2 = temp;
                 }
                 // The +1 keeps a purely horizontal or vertical segment at width or height 1 rather
                 // than 0. For example, (5,7)-(5,40) gives a box 1 by 34.
-                Rectangle item = new Rectangle(num2, num3, num4 - num2 + 1, num5 - num3 + 1);
+                Rectangle item = new Rectangle(x1, y1, x2 - x1 + 1, y2 - y1 + 1);
                 list1.Add(item);
             }
             list1 = RectZoom.rectZoom(list1, 1.0f/zoomRate);
@@ -380,29 +380,29 @@ namespace DllGetHorizonLineByLsd
             Bitmap bitmap = (Bitmap) bitmap1.Clone();
             Bitmap bitmap2 = (Bitmap)bitmap1.Clone();
             DateTime now = System.DateTime.Now;
-            int num8 = 10;
+            int tolerance = 10;
             // Merges the boxes five times with a growing tolerance: 10, 20, 30, 40, 50. Each pass
             // works on the result of the one before. Above 2000 boxes it uses the grid-based
             // combineLine instead of combineLine_slow. A pass that throws is logged, and the list
             // from before that pass is kept.
-            while (num8 <= 50)
+            while (tolerance <= 50)
             {
                 try
                 {
                     if (list1.Count > 2000)
                     {
-                        list1 = GridAnalysis.combineLine(bitmap1.Width, bitmap1.Height, list1, num8);
+                        list1 = GridAnalysis.combineLine(bitmap1.Width, bitmap1.Height, list1, tolerance);
                     }
                     else
                     {
-                        list1 = GridAnalysis.combineLine_slow(list1, num8);
+                        list1 = GridAnalysis.combineLine_slow(list1, tolerance);
                     }
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message + ex.StackTrace);
                 }
-                num8 += 10;
+                tolerance += 10;
             }
             DateTime now2 = System.DateTime.Now;
             TimeSpan timeSpan = now2.Subtract(now);
