@@ -124,10 +124,10 @@ namespace DllGetHorizonLineByLsd
             for (int i = 0; i < lineList.Count; i++)
             {
                 Line line = lineList[i];
-                int x = (int)(Convert.ToSingle(line.x));
-                int y = (int)(Convert.ToSingle(line.y));
-                int x2 = ( int )(Convert.ToSingle ( line.x + line.width )) ;
-                int y2 = ( int )(Convert.ToSingle ( line.y + line.height)) ;
+                int x = line.x;
+                int y = line.y;
+                int x2 = line.x + line.width;
+                int y2 = line.y + line.height;
 
                 if (x > x2)
                 {
