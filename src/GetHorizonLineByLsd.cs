@@ -347,10 +347,7 @@ namespace DllGetHorizonLineByLsd
             List<Rectangle> list1 = new List<Rectangle>();
             for (int i = 0; i < list.Count; i++)
             {
-                string[] array = list[i].Split(new char[]
-				{
-					' '
-				});
+                string[] array = list[i].Split(' ');
                 // Each line of output holds x1 y1 x2 y2 as the first four space-separated numbers.
                 // Values are cut to int, and endpoints are swapped so that the box always has its
                 // top-left at (x1,y1).
